@@ -128,8 +128,7 @@ public class ScriptMainMenuManager : MonoBehaviour
     IEnumerator GotoStage(int data)
     {
         yield return new WaitForSeconds(2f);
-        // The stage number passed in is not used here; every stage loads the same scene.
-        SceneManager.LoadScene("GamePlay1");
+        SceneManager.LoadScene("GamePlay" + data);
     }
 
     //END SELECT STAGE
