@@ -222,11 +222,11 @@ public class ScriptGameManager : MonoBehaviour {
         float posX = 0;
         if (data == "changeout") {
             posX = 1500 + 140;
-            while (img_changestage.localPosition.x >= 0) {
+            do {
                 img_changestage.localPosition = new Vector2 (posX, img_changestage.localPosition.y);
                 posX-=25;
                 yield return new WaitForSeconds (0.001f);
-            }
+            } while (img_changestage.localPosition.x >= 0);
         } else if (data == "changein") {
             posX = 0;
             while (img_changestage.localPosition.x >= -(1500 + 140)) {
