@@ -149,7 +149,7 @@ namespace UnityEngine {
         }
 
         public IEnumerator GetEnumerator() {
-            return children.ToList().GetEnumerator();
+            return children.GetEnumerator();
         }
     }
 
