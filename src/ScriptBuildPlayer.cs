@@ -217,7 +217,7 @@ public class ScriptBuildPlayer : MonoBehaviour {
                 anim.SetInteger ("BuildAnim", 1);
                 if (anim.GetCurrentAnimatorStateInfo (0).IsName ("Build_L_3") || anim.GetCurrentAnimatorStateInfo (0).IsName ("Build_L_2") || anim.GetCurrentAnimatorStateInfo (0).IsName ("Build_L_1") && (anim.GetInteger ("BuildAnim") == 1 || anim.GetInteger ("BuildAnim") == 2 || anim.GetInteger ("BuildAnim") == 3)) {
                     b_AniLeft = false;
-                    anim.SetInteger ("BuildAnim", 3);
+                    anim.SetInteger ("BuildAnim", 4);
                 }
             }else if (!b_AniLeft && (calcupercent <= 69 && calcupercent >= 30)) {
                 anim.SetInteger ("BuildAnim", 5);
