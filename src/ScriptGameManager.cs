@@ -162,8 +162,8 @@ public class ScriptGameManager : MonoBehaviour {
             ArrPlayerBuilds [BuildSelect].GetComponent<ScriptBuildPlayer> ().b_color = true;
         }
     }
-    public void UpdateBuildMini(int data1,Color data2) {
-        ArrPlayerBuildsMini [data1].GetComponent<Image> ().color = data2;
+    public void UpdateBuildMini(int buildId,Color color) {
+        ArrPlayerBuildsMini [buildId].GetComponent<Image> ().color = color;
     }
     /// <summary>
     /// Score = (N * limit - N * sum of unbroken durations) * (N * 0.5 * m_totalbonus). With N=3,
