@@ -178,7 +178,7 @@ public class ScriptGameManager : MonoBehaviour {
         }
         tmp = (ArrPlayerBuilds.Length * b_durationlimit) - (ArrPlayerBuilds.Length * tmp);
         // A best chain of 0 makes the stage score 0.
-        tmp = (tmp) * (ArrPlayerBuilds.Length * 0.5f * m_totalbonus);
+        tmp = tmp * (ArrPlayerBuilds.Length * 0.5f * m_totalbonus);
 
         Debug.Log ("AStageHighScore : " + m_StageHighScore [stage_id]);
         if (tmp > m_StageHighScore [stage_id]) {
